@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ProfessorProtection : MonoBehaviour
+{
+    void Start()
+    {
+    }
+}
