@@ -108,16 +108,16 @@ public class ConsumableEffect : MonoBehaviour {
 			AddEffect ("Effect06_03");
 			AddSound (SoundManager.SoundEnum.BadConsumable);
 			break;
-            //Speed Boots
+            //Jaguar Spirit
 		case 302:			
 			// Multiplying factors become 1 + 0.4 = 1.4 for boosts and 1 - 0.4 = 0.6 for drops.
-			AddDurableEffect (new CharacterStats.AttributesEnum[]{ CharacterStats.AttributesEnum.MoveSpeed }, new float[]{1+consumablesfactor}, 30);
+			AddDurableEffect (new CharacterStats.AttributesEnum[]{ CharacterStats.AttributesEnum.PhysicAttack }, new float[]{1+consumablesfactor}, 30);
 			AddEffect ("Effect04_04");
 			AddSound (SoundManager.SoundEnum.GoodConsumable);
 			break;
-            //Slow Boots
+            //Jaguar Curse
 		case 303:			
-			AddDurableEffect (new CharacterStats.AttributesEnum[]{ CharacterStats.AttributesEnum.MoveSpeed }, new float[]{1-consumablesfactor}, 30);
+			AddDurableEffect (new CharacterStats.AttributesEnum[]{ CharacterStats.AttributesEnum.PhysicAttack }, new float[]{1-consumablesfactor}, 30);
 			AddEffect ("Effect03_05");
 			AddSound (SoundManager.SoundEnum.BadConsumable);
 			break;

@@ -432,7 +432,7 @@ public class InventoryGUIManager : MonoBehaviour
     /// <returns></returns>
     private bool CheckSlotPermission(Slot slot, Item item)
     {
-        return (slot.allowedItemType == Item.ItemType.None) || (item.itemType == slot.allowedItemType);
+        return (slot.allowedItemType == Item.ItemType.Whatever) || (item.itemType == slot.allowedItemType);
     }
 
     private bool CheckCharacterTypePermission(Slot slot, Item item)

@@ -130,7 +130,7 @@ public class InventoryManager : MonoBehaviour
     //OBTENER VALOR PARA SABER SI PERTENECE AL CHARACTER SELECCIONADO
     public bool ChekItemForSelectedCharacter(Item item)
     {
-        return (item.targetType == Character.CharacterType.Both || 
+        return (item.targetType == Character.CharacterType.Friends || 
             item.targetType == Character.CharacterType.Enemies ||
             item.targetType == Managers.friendsManager.friendSelected.GetComponent<Character>().characterType);
     }
