@@ -845,6 +845,7 @@ public class InventoryGUIManager : MonoBehaviour
             _shopSlotSelected.ShowSelectedImg(false);
             _shopSlotSelected = null;
         }
+        buyButton.interactable = false;
         shopDescriptionPanel.ClearPanel();
     }
 

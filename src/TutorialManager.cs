@@ -85,7 +85,10 @@ public class TutorialManager : MonoBehaviour
             Managers.panelManager.ShowReadyPanel(true);
         //The shop phase disabled them for the tutorial
         else if (_currentStep == LastStep)
+        {
+            activated = false; //No steps left: the save button follows the coins again
             Managers.inventoryGUIManager.enableContinueButtons(true);
+        }
 
         if (_currentStep == LastStep || _gameStartedSteps.Contains(_currentStep + 1))
             HideTutorialBox();
