@@ -204,8 +204,8 @@ public class CharacterInAction : MonoBehaviour {
 				//Does the damage instance.
 				if (character.hasMultipleAttack == true) {
 					int i = target.GetComponentInParent<Character> ().actualPosition;
-					attackEffect.transform.GetChild(i).transform.position = new Vector2 (Managers.enemiesManager.enemyCharacters [i].transform.localPosition.x,
-						Managers.enemiesManager.enemyCharacters [i].transform.localPosition.y + 5);
+					attackEffect.transform.GetChild(i).transform.position = new Vector2 (target.transform.localPosition.x,
+						target.transform.localPosition.y + 5);
 					attackEffect.transform.GetChild (i).gameObject.SetActive (true);
 					target.GetComponentInParent<CharacterStats> ().TakeDamage (_attack, character.damageType, gameObject, isCritic);
 					StartCoroutine ("EffectsMultiple", i);

@@ -112,7 +112,7 @@ public class CharacterStats : MonoBehaviour
     {
         UpdateHealth(-amount);
 
-        if (health <= 0)
+        if (health <= 0 && !isDead)
             Die();
     }
 

@@ -25,7 +25,7 @@ namespace UnityEngine
             deltaTime = frame * timeScale;
             time += deltaTime;
         }
-        internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = 0; }
+        internal static void Reset() { timeScale = 1; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
