@@ -237,6 +237,18 @@ public class PhaseJobTests
     public void J22_Story_DocumentsAtLevels11And40_LiteStopsAtLevel5()
     {
         using var p = new Play();
+        // Continues a save of that level and wins its battle; 3.5 s later the level's end shows.
+        void WinLevelFromSave(int level)
+        {
+            Save(level, 0, new[] { 0, 2, 3, 4 });
+            p.Restart();
+            p.Continue();
+            p.Wait(5);
+            p.Do("click FightButton");
+            p.Do("call GameManager.BattleFinished");
+            p.Wait(3.5f);
+        }
+
         Save(11, 0, new[] { 0, 2, 3, 4 });
         p.Restart();
         p.Continue();
@@ -251,13 +263,7 @@ public class PhaseJobTests
         Assert.True(On("Ready"));
         Assert.True(DocumentsData.LoadBinary("Documents").documentsUnlocked[1]);
 
-        Save(40, 0, new[] { 0, 2, 3, 4 });
-        p.Restart();
-        p.Continue();
-        p.Wait(5);
-        p.Do("click FightButton");
-        p.Do("call GameManager.BattleFinished");
-        p.Wait(3.5f);
+        WinLevelFromSave(40);
         Assert.False(On("Merchant"));
         Assert.Equal(4, Managers.documentsManager.documentWrittenId);
         p.WaitWritten();
@@ -266,13 +272,7 @@ public class PhaseJobTests
         Assert.Equal(Scenes.Menu, Scene);
 
         GameManager.isLite = true;
-        Save(5, 0, new[] { 0, 2, 3, 4 });
-        p.Restart();
-        p.Continue();
-        p.Wait(5);
-        p.Do("click FightButton");
-        p.Do("call GameManager.BattleFinished");
-        p.Wait(3.5f);
+        WinLevelFromSave(5);
         Assert.True(On("FullVersion"));
         Assert.False(On("Merchant"));
         p.Do("click FullVersion/FullVersionBack");
