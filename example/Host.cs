@@ -236,6 +236,8 @@ public class Host
         {
             CharacterStats stats = g.GetComponent<CharacterStats>();
             d.Add(stats.health + "/" + stats.GetMaxHealth() + " HP");
+            Color c = g.GetComponent<SpriteRenderer>().color;
+            d.Add(string.Format(CultureInfo.InvariantCulture, "colour ({0:0.##}, {1:0.##}, {2:0.##})", c.r, c.g, c.b));
             CharacterInAction action = g.GetComponent<CharacterInAction>();
             if (action.characterTarget != null) d.Add((action.isSupportAction ? "supports " : "attacks ") + ShortName(action.characterTarget));
             d.AddRange(g.GetComponentsInChildren<SpriteRenderer>().Where(r => r.gameObject != g && r.enabled)

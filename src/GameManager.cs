@@ -106,6 +106,7 @@ public class GameManager : MonoBehaviour {
 		
 		case GamePhase.EscortSelection:
 			Managers.friendsManager.InstantiateFriends();
+			Managers.friendsManager.PrepareFriendsToBattle();
 			Managers.inventoryGUIManager.UpdateCharacterImgOptions();
 			Managers.inventoryManager.currentShop.StablishCandidatesItems();
 				

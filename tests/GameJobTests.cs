@@ -148,6 +148,7 @@ public class GameJobTests
             Assert.Equal(prefab[0], Stats(enemy).characterAttributes[0]);
             Assert.Equal(Stats(enemy).GetMaxHealth(), Stats(enemy).health);
             Assert.Equal(DataBases.colorDatabase.jungleColor, enemy.GetComponent<SpriteRenderer>().color);
+            Assert.Equal(DataBases.colorDatabase.jungleColor, Friends[i].GetComponent<SpriteRenderer>().color);
             Assert.Same(enemy, Get<Portrait>("EnemyPortrait" + (i + 1)).characterObj);
             Assert.Same(Friends[i], Get<Portrait>("FriendPortrait" + (i + 1)).characterObj);
         }

@@ -255,7 +255,7 @@ public class PhaseJobTests
         Assert.True(On("Documents"));
         Assert.Equal(1, Managers.documentsManager.documentWrittenId);
         Assert.Contains(Get<SpriteRenderer>("FrontBg").sprite, DataBases.backgroundDatabase.backgroundGroups[1].frontBgList);
-        Assert.All(Enemies, e => Assert.Equal(DataBases.colorDatabase.caveColor, e.GetComponent<SpriteRenderer>().color));
+        Assert.All(Enemies.Concat(Friends), c => Assert.Equal(DataBases.colorDatabase.caveColor, c.GetComponent<SpriteRenderer>().color));
         p.Wait(6);
         Assert.False(On("Ready"));   // the friends wait for the document
         p.Do("click DocumentsContinue");
