@@ -74,7 +74,9 @@ public static class Scenes
         sound.FXParent = Obj("FX", go);
         for (int i = 1; i <= 16; i++)
             sound.audioSourceList.Add(Add<AudioSource>("FX" + i, sound.FXParent));
+        sound.audioSourceList.ForEach(s => s.playOnAwake = false);
         sound.buttonAudioSource = Add<AudioSource>("ButtonSource", go);
+        sound.buttonAudioSource.playOnAwake = false;
         sound.buttonAudioSource.clip = new AudioClip("Button", 0.2f);
     }
 

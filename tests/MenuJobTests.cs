@@ -141,6 +141,11 @@ public class MenuJobTests
         Assert.Equal("SoundOff", Get<Image>("SoundButton").sprite.name);
         Assert.True(Get<AudioSource>("JungleAmbience").mute);
         Assert.Equal(0, Managers.soundManager.currentMusic.audioSource.volume);
+        p.Do("click SoundButton");   // on after a muted start: the music plays at its volume, the ambience too
+        menu = Managers.soundManager.currentMusic;
+        Assert.True(menu.audioSource.isPlaying && Get<AudioSource>("JungleAmbience").isPlaying && !Get<AudioSource>("JungleAmbience").mute);
+        Assert.Equal(menu.maxVolume, menu.audioSource.volume);
+        p.Do("click SoundButton");
 
         p.Fight();
         p.Do("click MenuButton");
@@ -150,7 +155,7 @@ public class MenuJobTests
         Assert.Equal("SoundOn", Get<Image>("PauseSoundButton").sprite.name);
         Assert.Equal("SoundOn", Managers.panelManager.soundGOImg.sprite.name);
         SoundManager.Music battle = Managers.soundManager.currentMusic;
-        Assert.Equal((SoundManager.MusicEnum.BattleMusic, battle.maxVolume), (battle.musicEnum, battle.audioSource.volume));
+        Assert.Equal((SoundManager.MusicEnum.BattleMusic, battle.maxVolume, true), (battle.musicEnum, battle.audioSource.volume, battle.audioSource.isPlaying));
         Assert.True(Managers.soundManager.audioSourceList.All(s => !s.mute));
     }
 

@@ -111,6 +111,7 @@ public class PhaseJobTests
         Assert.True(p.CanPress("LoadGameButton"));
         p.Wait(0.5f);
         Assert.All(Managers.panelManager.skullAnimators, a => Assert.True(a.enabled));
+        Assert.True(Get<AudioSource>("SkullLaugh").isPlaying);
 
         p.Do("click LoadGameButton");
         Assert.Equal(Scenes.Game, Scene);

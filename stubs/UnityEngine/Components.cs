@@ -112,12 +112,12 @@ namespace UnityEngine
         public float volume = 1;
         public bool mute;
         public bool loop;
-        public bool playOnAwake;
+        public bool playOnAwake = true;
         public float pitch = 1;
         float _endsAt = float.MinValue, _paused = float.NaN;
 
         public bool isPlaying => clip != null && (loop ? _endsAt != float.MinValue : Time.time < _endsAt);
-        public void Play() { _endsAt = clip == null ? float.MinValue : Time.time + clip.length; }
+        public void Play() { if (isActiveAndEnabled) _endsAt = clip == null ? float.MinValue : Time.time + clip.length; }
         public void Stop() { _endsAt = float.MinValue; }
         public void Pause() { _paused = isPlaying ? _endsAt - Time.time : float.NaN; Stop(); }
         public void UnPause() { if (!float.IsNaN(_paused)) _endsAt = Time.time + _paused; _paused = float.NaN; }
