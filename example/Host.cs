@@ -370,7 +370,7 @@ public class Host
             method = methods.FirstOrDefault(m => m.GetCustomAttributes<ContextMenu>().Any(c => string.Equals(c.menuItem, label, StringComparison.OrdinalIgnoreCase)));
             args.Clear();
         }
-        if (method == null)
+        if (method == null || method.GetParameters().Length != args.Count)
             throw new HostError(type.Name + " has no method " + words[0] + " taking " + args.Count + " argument(s).");
         object[] values = method.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
         object result = method.Invoke(method.IsStatic ? null : target, values);

@@ -1,7 +1,9 @@
 // Plays the game from typed commands, one a line, until the input ends or the game quits.
 using System;
+using System.Linq;
 
 var host = new Host();
+GameManager.isLite = args.Contains("lite");
 Console.Write(host.Start());
 while (!host.Quit)
 {
