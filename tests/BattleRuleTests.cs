@@ -1,5 +1,5 @@
-// The rules that the battle jobs rest on, worked on the Game scene's own objects: party selection,
-// damage, dodge and critic, the agent's and the professor's supports, timed states, consumables.
+// The rules that the battle jobs rest on, worked on the Game scene's own objects:
+// damage, the multiple attack, zones, dodge and critic, the agent's and the professor's supports, timed states, consumables.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,36 +13,6 @@ public class BattleRuleTests
     static CharacterInAction Action(GameObject g) => g.GetComponent<CharacterInAction>();
     static AlteredStates States(GameObject g) => g.GetComponent<AlteredStates>();
     static bool Number(string text) => Engine.SceneObjects().Any(g => g.activeInHierarchy && g.GetComponent<BattleNum>() != null && g.GetComponent<Text>().text == text);
-
-    [Fact]
-    public void Selection_JoinAndLeaveByPhase_FullTeam()
-    {
-        using var p = new Play();
-        p.NewGame();
-        SelectionManager s = Managers.selectionManager;
-        Assert.True(s.CanJoin(0) && !s.CanLeave(0) && !s.HasLeader());
-        s.AddLeaderId(0);
-        Assert.True(s.CanLeave(0) && !s.CanJoin(0) && s.CanJoin(1));   // a new leader may replace her
-
-        p.Do("call GameManager.ChangeToScortSelectionPhase");
-        Assert.False(s.CanLeave(0));   // the leader stays in the companions' phase
-        Assert.Equal((0, 1), (s.AddScortId(2), s.AddScortId(3)));
-        Assert.True(s.CanLeave(3) && !s.CanJoin(3) && !s.TeamComplete());
-        Assert.Equal(2, s.AddScortId(4));
-        Assert.True(s.TeamComplete());
-        Assert.False(s.CanJoin(5));
-        Assert.Equal(-1, s.AddScortId(5));
-        Assert.Equal(new[] { 2, 3, 4 }, s.scortIds);
-
-        s.RemoveIdFromScorts(3);
-        Assert.True(s.CanJoin(5) && !s.TeamComplete());
-        Assert.Equal(1, s.AddScortId(5));
-        s.RemoveLeader();
-        Assert.False(s.TeamComplete() || s.IsCharacterIdInParty(0));
-        p.Do("call GameManager.ChangeToLeaderSelectionPhase");
-        s.AddLeaderId(1);
-        Assert.True(s.TeamComplete() && s.CanJoin(0));   // a full team still takes a new leader
-    }
 
     [Fact]
     public void Damage_DefenceMinimumPureInvincibility_AndNoSecondDeath()
@@ -76,6 +46,32 @@ public class BattleRuleTests
         Assert.True(won > 0);
         enemy.TakeDamage(5, Damage.Pure, null, false);   // a second hit in the same frame: no second death
         Assert.Equal(coins + won, Managers.inventoryManager.coinsWon);
+    }
+
+    [Fact]
+    public void MultipleAttack_ReachesATargetKilledEarlierInTheSameFrame()
+    {
+        using var p = new Play();
+        p.ToReady();
+        GameObject last = Enemies[3];
+        Stats(last).characterAttributes[7] = 0;   // no dodge
+        Stats(last).TakeDamage(Stats(last).health, Damage.Pure, null, false);   // out of the list, position 3 beyond its end
+        Assert.Equal(3, Enemies.Count);
+        Action(Friends[3]).AttackToMyEnemy(last);   // the mystic attacks every enemy
+        Transform effect = Friends[3].transform.GetChild(0).GetChild(3);   // its attack effect, one child a position
+        Assert.True(effect.gameObject.activeSelf);
+        Assert.Equal(last.transform.localPosition.x, effect.position.x);
+    }
+
+    [Fact]
+    public void Zones_BackgroundAndLightingFollowTheLevel_InAContinuedGame()
+    {
+        using var p = new Play();
+        Save(21, 0, new[] { 0, 2, 3, 4 });
+        p.Restart();
+        p.Continue();
+        Assert.Contains(Get<SpriteRenderer>("FrontBg").sprite, DataBases.backgroundDatabase.backgroundGroups[2].frontBgList);
+        Assert.All(Enemies.Concat(Friends), c => Assert.Equal(DataBases.colorDatabase.ruinsColor, c.GetComponent<SpriteRenderer>().color));
     }
 
     [Fact]

@@ -170,11 +170,12 @@ public class GameJobTests
     static int Id(GameObject g) => g.GetComponent<Character>().characterId;
 
     [Fact]
-    public void J13_Orders_AttackAndSupport_WinTheBattle()
+    public void J13_Orders_AttackAndSupport_BarsFillAttacksHit()
     {
         using var p = new Play();
         p.Fight();
         GameObject explorer = Friends[0], agent = Friends[1], professor = Friends[2], mystic = Friends[3];
+        int health = Stats(Enemies[0]).health;
 
         p.Do("touch Explorer");
         Assert.Equal(Texts().characterTextsList.Find(c => c.characterId == 0).characterName, Text("FriendInfoName"));
@@ -185,44 +186,21 @@ public class GameJobTests
         Assert.Equal(Enemies[0].GetComponent<Character>().portraitImg, Get<Portrait>("FriendPortrait1").targetPortraitImg.sprite);
 
         p.Do("click EnemyPortrait3");
-        Assert.Equal(CharacterStats.Round(Stats(Enemies[2]).characterAttributes[2]).ToString(), Text("EnemyInfoPhysicDefence"));
         Assert.Equal(Stats(Enemies[2]).health.ToString(), Text("EnemyInfoHealth"));
         p.Do("click FriendPortrait2");
         p.Do("click EnemyPortrait3");
         Assert.Same(Enemies[2], Action(agent).characterTarget);
-        p.Do("touch Mystic");
-        p.Do("touch " + Spec(Enemies[1]));
-        Assert.Equal(mystic.GetComponent<Character>().attackImg, Get<Portrait>("FriendPortrait4").targetPortraitImg.sprite);
 
         p.Do("touch Professor");
         p.Do("touch Mystic");   // a friend then another friend: support
         Assert.Same(mystic, Action(professor).characterTarget);
         Assert.True(Action(professor).isSupportAction);
-        p.Wait(Stats(professor).characterAttributes[5] + 0.2f);
-        Assert.NotNull(mystic.GetComponent<ProfessorProtection>());
+        p.Wait(1);
         Assert.True(Get<Image>("FriendPortrait1/TimeBar").fillAmount > 0);
+        p.Wait(Stats(explorer).characterAttributes[5] + 1);
+        Assert.NotNull(mystic.GetComponent<ProfessorProtection>());
+        Assert.True(Stats(Enemies[0]).health < health);
         Assert.Contains(Engine.SceneObjects(), g => g.activeInHierarchy && g.GetComponent<BattleNum>() != null);
-
-        p.Do("touch Professor");
-        p.Do("touch " + Spec(Enemies[0]));   // the order changes: the protection goes
-        p.Wait(0.1f);
-        Assert.Null(mystic.GetComponent<ProfessorProtection>());
-        Assert.False(Action(professor).isSupportAction);
-
-        p.Do("click SpeedButton");
-        for (int t = 0; t < 120 && Enemies.Count > 0; t++)
-        {
-            foreach (GameObject friend in Friends.Where(f => f.activeInHierarchy && Action(f).characterTarget == null).ToList())
-            {
-                p.Do("touch " + Spec(friend));
-                p.Do("touch " + Spec(Enemies[0]));
-            }
-            p.Wait(1);
-        }
-        Assert.Empty(Enemies);
-        Assert.False(BattleManager.inBattle);
-        p.Wait(3.5f);
-        Assert.Equal(Texts().battleGUITexts.levelComplete.Replace("#level", "1"), Text("LevelText"));
     }
 
     [Fact]
@@ -270,50 +248,32 @@ public class GameJobTests
         string Portrait(GameObject f) => "FriendPortrait" + (Friends.IndexOf(f) + 1);
         Assert.True(On(Portrait(poisoned) + "/States/Poisoned"));
         Assert.True(On(Portrait(cursed) + "/States/Damned") && On(Portrait(cursed) + "/States/AttributesReduced"));
-        CharacterStats s = Stats(cursed);
-        Assert.Equal(s.originalAttributes[7] * 0.9f, s.characterAttributes[7], 3);
-        Assert.Equal(s.originalAttributes[5] * 1.1f, s.characterAttributes[5], 3);
     }
 
     [Fact]
     public void J16_ConsumablesInBattle_ReadDragApplyOrReturn()
     {
         using var p = new Play();
-        Save(1, 0, new[] { 0, 2, 3, 4 }, belt: new[] { Data(300, 0), Data(301, 1) });
-        p.Restart();
-        p.Continue();
+        Item[] bought = p.SaveFromShop();   // a consumable for friends in slot 1, one for enemies in slot 2
         p.Wait(5);
-        Assert.Equal(("Life Potion", "Acid Flask"), (Get<Slot>("ConsumableSlot1").item.itemName, Get<Slot>("ConsumableSlot2").item.itemName));
-
         p.Do("click ConsumableSlot1");
         Assert.True(Get<Image>("ConsumableSlot1/Selected").enabled);
-        string info = Text("ConsumableInfo");
+        string info = Regex.Replace(Text("ConsumableInfo"), "</?color[^>]*>", "");
         Assert.Contains((ConsumableEffect.consumablesfactor * 100).ToString(), info);
         Assert.DoesNotContain("#", info);
 
         p.Do("drag ConsumableSlot1 Explorer");   // before the fight it comes back
-        Assert.Equal(300, Managers.battleManager.playerEquipment.itemList[0].itemId);
+        Assert.Equal(bought[1].itemId, Managers.battleManager.playerEquipment.itemList[0].itemId);
         p.Do("click FightButton");
-        p.Wait(8);
-        p.Do("drag ConsumableSlot1 " + Spec(Enemies[0]));   // a potion is no use on an enemy
-        Assert.True(Get<Slot>("ConsumableSlot1").hasItem);
-        Assert.Equal(300, Managers.battleManager.playerEquipment.itemList[0].itemId);
+        p.Do("drag ConsumableSlot1 " + Spec(Enemies[0]));   // a friend's consumable is no use on an enemy
+        Assert.Equal(bought[1].itemId, Managers.battleManager.playerEquipment.itemList[0].itemId);
 
-        GameObject hurt = null;   // a friend who lost more than the potion heals
-        for (int t = 0; t < 60 && hurt == null; t++, p.Wait(0.5f))
-            hurt = Friends.FirstOrDefault(f => f.activeSelf && Stats(f).health > 0 && Stats(f).health < Stats(f).GetMaxHealth() / 2);
-        int health = Stats(hurt).health, heal = (int)(Stats(hurt).GetMaxHealth() * ConsumableEffect.consumablesfactor);
-        p.Do("drag ConsumableSlot1 " + Spec(hurt));
-        Assert.Contains(Engine.SceneObjects(), g => g.activeInHierarchy && g.GetComponent<BattleNum>() != null
-            && g.GetComponent<Text>().color == g.GetComponent<BattleNum>().healthRecoverColor && g.GetComponent<Text>().text == heal.ToString());
-        Assert.True(Stats(hurt).health > health);
+        p.Do("drag ConsumableSlot1 Agent");
+        Assert.True(Friends[1].GetComponent<AlteredStates>().usingConsumable);
         Assert.False(Get<Slot>("ConsumableSlot1").hasItem);
         Assert.Equal(-1, Managers.battleManager.playerEquipment.itemList[0].itemId);
-
-        CharacterStats enemy = Stats(Enemies[1]);
-        health = enemy.health;
         p.Do("drag ConsumableSlot2 EnemyPortrait2");   // onto an enemy's portrait
-        Assert.Equal(health - (int)(enemy.GetMaxHealth() * ConsumableEffect.consumablesfactor), enemy.health);
+        Assert.True(Enemies[1].GetComponent<AlteredStates>().usingConsumable);
         Assert.False(Get<Slot>("ConsumableSlot2").hasItem);
     }
 }

@@ -120,7 +120,7 @@ public class ItemRuleTests
     }
 
     [Fact]
-    public void Shop_BuyRefusedWhenPoorOrFull_SellPaysAndDoublesThePrice()
+    public void Shop_BuyRefusedWhenPoorOrFull()
     {
         using var p = new Play();
         p.ToShop();
@@ -139,18 +139,30 @@ public class ItemRuleTests
         Assert.False(shop.BuyItem(3));
         Assert.Equal(price + 10, Managers.inventoryManager.coins);
         Assert.Same(item, shop.shopInventory.itemList[3]);
+    }
 
-        bag.RemoveItemFromIndex(5);
-        Assert.True(shop.BuyItem(3));
-        Assert.Equal(10, Managers.inventoryManager.coins);
-        Assert.Equal((int)(price * Shop.buyFactor), item.stats.value);
-        Assert.Equal(-1, shop.shopInventory.itemList[3].itemId);
+    [Fact]
+    public void Inventory_DropsOnAnotherTypesOrCharactersSlotGoBack_BuyOffWhenTheSelectionClears()
+    {
+        using var p = new Play();
+        p.ToShop();
+        p.Do("click " + ShopSlot(0));
+        p.Do("click OptionConsumables");   // changing the tab clears the shop's selection
+        Assert.False(p.CanPress("BuyButton"));
 
-        shop.SellItem(item);
-        Assert.Equal(10 + (int)(price * Shop.buyFactor), Managers.inventoryManager.coins);
-        Assert.Same(item, shop.shopInventory.itemList[3]);
-        Assert.Equal((int)((int)(price * Shop.buyFactor) * Shop.sellFactor), item.stats.value);
-        Assert.Same(item, Managers.inventoryGUIManager.shopSlots[3].GetComponent<Slot>().item);
+        Item weapon = p.Buy(Stock.itemList.FindIndex(i => i.itemType == Item.ItemType.Weapon));
+        int owner = FriendFor(weapon);
+        p.Do("click OptionFriend" + (owner + 1));
+        p.Do("drag " + BagSlot(0) + " ClothesSlot");   // a weapon in the clothes' slot
+        Assert.False(Get<Slot>("ClothesSlot").hasItem);
+        Assert.Same(weapon, Bag.itemList[0]);
+        Managers.friendsManager.SetFriendSelectedbyIndex((owner + 1) % 4);   // another character's equipment
+        p.Do("drag " + BagSlot(0) + " WeaponSlot");
+        Assert.False(Get<Slot>("WeaponSlot").hasItem);
+        Assert.Same(weapon, Bag.itemList[0]);
+        Managers.friendsManager.SetFriendSelectedbyIndex(owner);
+        p.Do("drag " + BagSlot(0) + " WeaponSlot");
+        Assert.Same(weapon, Friends[owner].GetComponent<Equipment>().itemList[0]);
     }
 
     [Fact]

@@ -50,28 +50,23 @@ public class MenuJobTests
     {
         using var p = new Play();
         Assert.False(p.CanPress("ContinueButton"));
-        float[] glove = { 0, 6, 0, 0, 0, -0.2f, 5, 0 }, sabre = { 4, 0, 0, 0, 0, 0, 0, 0 };
-        Save(level: 4, coins: 55, party: new[] { 1, 5, 6, 2 },
-            inventory: new[] { Data(3, 2, 3, 1, glove) }, belt: new[] { Data(300, 0, 4) },
-            equipment: new[] { new[] { Data(1, 0, 2, 1, sabre) } });
+        Item[] bought = p.SaveFromShop();
+        int coins = Coins, friend = FriendFor(bought[0]);
         p.Restart();
         Assert.True(p.CanPress("ContinueButton"));
         p.Continue();
         Assert.Equal(1, PlayerPrefs.GetInt("Continue"));
 
-        Assert.Equal(4, Managers.gameManager.currentLevel);
-        Assert.Equal(55, Managers.inventoryManager.coins);
-        Assert.Equal(new[] { 1, 5, 6, 2 }, Friends.Select(f => f.GetComponent<Character>().characterId));
-        Item item = Managers.inventoryManager.currentInventory.itemList[2];
-        int value = (int)(CharacterStats.Round(3 * Managers.inventoryManager.coinsItemPerLevel) * Shop.buyFactor);   // level 3, quality 1, as bought
-        Assert.Equal((3, 3, value), (item.itemId, item.stats.level, item.stats.value));
-        Assert.Equal(glove, item.GetAttributes());
-        Assert.Equal("Life Potion", Get<Slot>("ConsumableSlot1").item.itemName);
-        float basePhysic = Stats(DataBases.characterDatabase.GetFriendById(1)).characterAttributes[0];
-        Assert.Equal(basePhysic + 4, Stats(Friends[0]).characterAttributes[0]);
-        Assert.Equal(basePhysic + 4, Stats(Friends[0]).originalAttributes[0]);
+        Assert.Equal((2, coins), (Managers.gameManager.currentLevel, Coins));
+        Assert.Equal(new[] { 0, 2, 3, 4 }, Friends.Select(f => f.GetComponent<Character>().characterId));
+        Item gear = Friends[friend].GetComponent<Equipment>().itemList[bought[0].itemType == Item.ItemType.Weapon ? 0 : 1];
+        Assert.Equal((bought[0].itemId, bought[0].stats.level, bought[0].stats.value), (gear.itemId, gear.stats.level, gear.stats.value));
+        Assert.Equal(bought[0].GetAttributes(), gear.GetAttributes());
+        float[] base_ = Stats(DataBases.characterDatabase.GetFriendById(Friends[friend].GetComponent<Character>().characterId)).characterAttributes;
+        Assert.Equal(base_.Select((a, i) => a + gear.stats.attributes[i].amount), Stats(Friends[friend]).originalAttributes);
+        Assert.Equal((bought[1].itemName, bought[2].itemName), (Get<Slot>("ConsumableSlot1").item.itemName, Get<Slot>("ConsumableSlot2").item.itemName));
         p.Wait(5);
-        Assert.Equal(Texts().menuButtonTexts.fight.Replace("#day", "4"), Text("FightText"));
+        Assert.Equal(Texts().menuButtonTexts.fight.Replace("#day", "2"), Text("FightText"));
     }
 
     [Fact]

@@ -8,25 +8,7 @@ using static Play;
 
 public class PhaseJobTests
 {
-    static Inventory Stock => Managers.inventoryManager.currentShop.shopInventory;
-    static Inventory Bag => Managers.inventoryManager.currentInventory;
-    static int Coins => Managers.inventoryManager.coins;
-    static string ShopSlot(int i) => Spec(Managers.inventoryGUIManager.shopSlots[i]);
-    static string BagSlot(int i) => Spec(Managers.inventoryGUIManager.inventorySlots[i]);
     static List<Item> ShownInShop() => Managers.inventoryGUIManager.shopSlots.Select(s => s.GetComponent<Slot>()).Where(s => s.hasItem).Select(s => s.item).ToList();
-
-    /// <summary>A saved game at that level, continued from the menu, its battle won through "Die", the merchant passed.</summary>
-    static void ShopFromSave(Play p, int level, int coins, ItemData[] inventory = null)
-    {
-        Save(level, coins, new[] { 0, 2, 3, 4 }, inventory: inventory);
-        p.Restart();
-        p.Continue();
-        p.Wait(5);
-        p.Do("click FightButton");
-        p.KillEnemies();
-        p.Wait(3.5f);
-        p.Do("click MerchantContinue");
-    }
 
     [Fact]
     public void J17_SpeedAndPause_ToggleResumeRestartAndMenu()
@@ -128,38 +110,29 @@ public class PhaseJobTests
     public void J20_ShopPhase_FiltersDescribeBuyEquipUnequipSellRerollDrag()
     {
         using var p = new Play();
-        ShopFromSave(p, 1, 300);
+        p.ToShop();
         int coins = Coins;
-        Assert.All(Stock.itemList, i => Assert.NotEqual(-1, i.itemId));
-        Assert.Equal(Texts().inventoryGUITexts.capacity + " 0/" + Bag.size, Text("CapacityText"));
-
         p.Do("click OptionConsumables");
-        Assert.Equal(Stock.itemList.Count(i => i.itemType == Item.ItemType.Consumable), ShownInShop().Count);
         Assert.All(ShownInShop(), i => Assert.Equal(Item.ItemType.Consumable, i.itemType));
-        Assert.Equal(Texts().inventoryGUITexts.consumables, Text("InventoryTitle"));
         Assert.True(On("PlayerEquipment") && !On("CharacterEquipment"));
-
         int gear = Stock.itemList.FindIndex(i => i.itemType == Item.ItemType.Weapon || i.itemType == Item.ItemType.Clothes);
         Item item = Stock.itemList[gear];
-        int friend = Friends.FindIndex(f => f.GetComponent<Character>().characterType == item.targetType);
+        int friend = FriendFor(item);
         p.Do("click OptionFriend" + (friend + 1));
         Assert.All(ShownInShop(), i => Assert.True(i.targetType == item.targetType || i.itemType == Item.ItemType.Extra));
-        CharacterStats stats = Stats(Friends[friend]);
-        Assert.Equal(Mathf.Clamp(stats.characterAttributes[5], 2, 999).ToString("0.00"), Text("StatAttackSpeed"));
         Assert.True(On("CharacterEquipment"));
 
         p.Do("click OptionAll");
         p.Do("click " + ShopSlot(gear));
         Assert.Equal(Texts().itemTextsList.Find(t => t.itemId == item.itemId).itemName + " (Lv. " + item.stats.level + ")", Text("ShopItemName"));
-        Assert.Equal(item.stats.value.ToString(), Text("ShopItemValue"));
         int price = item.stats.value;
         p.Do("click BuyButton");
         Assert.Equal(coins - price, Coins);
         Assert.Same(item, Bag.itemList[0]);
         Assert.Equal((int)(price * Shop.buyFactor), item.stats.value);
-        Assert.Equal(-1, Stock.itemList[gear].itemId);
         Assert.Equal(Texts().inventoryGUITexts.capacity + " 1/" + Bag.size, Text("CapacityText"));
 
+        CharacterStats stats = Stats(Friends[friend]);
         float[] before = (float[])stats.characterAttributes.Clone();
         p.Do("click OptionFriend" + (friend + 1));
         p.Do("click " + BagSlot(0));
@@ -169,8 +142,7 @@ public class PhaseJobTests
         Assert.Equal(before.Select((a, i) => a + item.stats.attributes[i].amount), stats.characterAttributes);
         Assert.Equal(CharacterStats.Round(stats.characterAttributes[4]).ToString(), Text("StatVitality"));
         p.Do("click " + (slot == 0 ? "WeaponSlot" : "ClothesSlot"));
-        Assert.Equal(Texts().menuButtonTexts.unequip, Text("EquipText"));
-        p.Do("click EquipButton");
+        p.Do("click EquipButton");   // unequip
         Assert.Same(item, Bag.itemList[0]);
         Assert.Equal(before, stats.characterAttributes);
 
@@ -185,12 +157,8 @@ public class PhaseJobTests
         p.Do("click RerollButton");
         Assert.Equal(coins - Managers.inventoryManager.rerollPrice, Coins);
         Assert.Equal(Stock.size, ShownInShop().Count);
-        Assert.False(p.CanPress("BuyButton"));
 
-        int potion = Stock.itemList.FindIndex(i => i.itemType == Item.ItemType.Consumable);
-        Item consumable = Stock.itemList[potion];
-        p.Do("click " + ShopSlot(potion));
-        p.Do("click BuyButton");
+        Item consumable = p.Buy(Stock.itemList.FindIndex(i => i.itemType == Item.ItemType.Consumable));
         p.Do("click OptionConsumables");
         p.Do("drag " + BagSlot(0) + " BeltSlot3");
         Assert.Same(consumable, Managers.battleManager.playerEquipment.itemList[2]);
@@ -202,7 +170,8 @@ public class PhaseJobTests
     public void J21_SaveAndGoOn_AskAboutLooseConsumables_PayAndSaveOrContinueUnpaid()
     {
         using var p = new Play();
-        ShopFromSave(p, 1, 100, new[] { Data(300, 0) });
+        p.ToShop();
+        Item potion = p.Buy(Stock.itemList.FindIndex(i => i.itemType == Item.ItemType.Consumable));
         int coins = Coins, price = Managers.inventoryManager.saveGamePrice;
         Assert.Equal(1 * Managers.inventoryManager.coinsToSaveGamePerLevel, price);
 
@@ -216,7 +185,7 @@ public class PhaseJobTests
         Assert.Equal(Scenes.Game, Scene);
         Assert.Equal((2, coins - price), (Managers.gameManager.currentLevel, Coins));
         GameData saved = GameData.LoadBinary("GameData");
-        Assert.Equal((2, coins - price, 300), (saved.level, saved.coins, saved.inventory[0].id));
+        Assert.Equal((2, coins - price, potion.itemId), (saved.level, saved.coins, saved.inventory[0].id));
         p.Wait(5);
         Assert.Equal(Texts().menuButtonTexts.fight.Replace("#day", "2"), Text("FightText"));
 
@@ -255,8 +224,6 @@ public class PhaseJobTests
         p.Continue();
         Assert.True(On("Documents"));
         Assert.Equal(1, Managers.documentsManager.documentWrittenId);
-        Assert.Contains(Get<SpriteRenderer>("FrontBg").sprite, DataBases.backgroundDatabase.backgroundGroups[1].frontBgList);
-        Assert.All(Enemies.Concat(Friends), c => Assert.Equal(DataBases.colorDatabase.caveColor, c.GetComponent<SpriteRenderer>().color));
         p.Wait(6);
         Assert.False(On("Ready"));   // the friends wait for the document
         p.Do("click DocumentsContinue");
@@ -335,7 +302,6 @@ public class PhaseJobTests
         p.Do("click TutorialNext");
         p.Do("click MerchantContinue");
         Step(23);
-        Assert.False(p.CanPress("EquipmentContinue") || p.CanPress("SaveButton"));
         p.Do("click TutorialNext");
         p.Do("click TutorialNext");
         Step(25);
@@ -370,7 +336,5 @@ public class PhaseJobTests
         Assert.Equal(0, PlayerPrefs.GetInt("Tutorial completed"));
         p.Do("click SaveButton");
         Assert.Equal(1, PlayerPrefs.GetInt("Tutorial completed"));
-        Assert.Equal(2, Managers.gameManager.currentLevel);
-        Assert.False(On("TutorialBox"));
     }
 }

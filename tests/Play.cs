@@ -147,21 +147,58 @@ public sealed class Play : IDisposable
         Assert.Equal(GameManager.GamePhase.Equipment, Managers.gameManager.phase);
     }
 
-    /// <summary>Writes a saved game as the game writes it (GameData file and "GameSaved").</summary>
-    public static void Save(int level, int coins, int[] party, ItemData[] inventory = null, ItemData[] belt = null, ItemData[][] equipment = null)
+    public static Inventory Stock => Managers.inventoryManager.currentShop.shopInventory;
+    public static Inventory Bag => Managers.inventoryManager.currentInventory;
+    public static int Coins => Managers.inventoryManager.coins;
+    public static string ShopSlot(int i) => Spec(Managers.inventoryGUIManager.shopSlots[i]);
+    public static string BagSlot(int i) => Spec(Managers.inventoryGUIManager.inventorySlots[i]);
+    public static int FriendFor(Item item) => Friends.FindIndex(f => f.GetComponent<Character>().characterType == item.targetType);
+
+    /// <summary>In the shop phase, with every item shown: buys the stock's item at that index; returns it.</summary>
+    public Item Buy(int index)
+    {
+        Item item = Stock.itemList[index];
+        Do("click OptionAll");
+        Do("click " + ShopSlot(index));
+        Do("click BuyButton");
+        return item;
+    }
+
+    /// <summary>
+    /// The first day won; in the shop the first weapon or clothes is bought and equipped by its friend,
+    /// then the first consumable for friends and the first for enemies go to the belt; Save writes the
+    /// game of day 2 and loads it. Returns the gear and the two consumables.
+    /// </summary>
+    public Item[] SaveFromShop()
+    {
+        ToShop();
+        Item gear = Buy(Stock.itemList.FindIndex(i => i.itemType == Item.ItemType.Weapon || i.itemType == Item.ItemType.Clothes));
+        Do("click OptionFriend" + (FriendFor(gear) + 1));
+        Do("click " + BagSlot(0));
+        Do("click EquipButton");
+        Item[] bought = { gear, null, null };
+        foreach (int k in new[] { 1, 2 })
+        {
+            Character.CharacterType target = k == 1 ? Character.CharacterType.Friends : Character.CharacterType.Enemies;
+            bought[k] = Buy(Stock.itemList.FindIndex(i => i.itemType == Item.ItemType.Consumable && i.targetType == target));
+            Do("click OptionConsumables");
+            Do("click " + BagSlot(0));
+            Do("click EquipButton");
+        }
+        Do("click SaveButton");
+        Assert.Equal(2, Managers.gameManager.currentLevel);
+        return bought;
+    }
+
+    /// <summary>Writes a saved game of a later level as the game writes it (GameData file and "GameSaved"), no items.</summary>
+    public static void Save(int level, int coins, int[] party)
     {
         var data = new GameData { level = level, coins = coins };
         data.charactersSelected.AddRange(party);
-        data.inventory.AddRange(inventory ?? new ItemData[0]);
-        data.playerEquipment.AddRange(belt ?? new ItemData[0]);
-        for (int i = 0; i < 4; i++)
-            data.charactersEquipment.Add((equipment != null && i < equipment.Length ? equipment[i] : new ItemData[0]).ToList());
+        for (int i = 0; i < 4; i++) data.charactersEquipment.Add(new List<ItemData>());
         data.SaveBinary("GameData");
         PlayerPrefs.SetInt("GameSaved", 1);
     }
-
-    public static ItemData Data(int id, int pos, int level = 1, float quality = 1, params float[] attributes) =>
-        new ItemData(id, pos, level, quality, (attributes.Length == 8 ? attributes : new float[8]).ToList());
 
     /// <summary>The menu's Continue with a saved game: the Game scene loads it.</summary>
     public void Continue()
