@@ -185,8 +185,8 @@ public class CharacterInAction : MonoBehaviour {
 	//Finally, it invokes the unityevent to do a action when it attacks.
 	public void AttackToMyEnemy(GameObject target) {
 		CharacterStats character = GetComponent<CharacterStats>() as CharacterStats;
-		attack = character.GetAttackValue();
 		OnBeforeAttack.Invoke();
+		attack = character.GetAttackValue();
 		if (character.isDead == false) {
 			if (target != null && UnityEngine.Random.value > 1f - target.
 				GetComponent<CharacterStats>().characterAttributes[7]/100f) {
