@@ -9,8 +9,6 @@ using Damage = CharacterStats.DamageType;
 
 public class AbilityRuleTests
 {
-    static CharacterInAction Action(GameObject g) => g.GetComponent<CharacterInAction>();
-    static AlteredStates States(GameObject g) => g.GetComponent<AlteredStates>();
     static float[] Attributes(GameObject g) => (float[])Stats(g).characterAttributes.Clone();
     static bool Near(float[] x, float[] y) => x.Zip(y, (a, b) => Mathf.Abs(a - b) < 1e-3f).All(b => b);
     /// <summary>The damage a hit of that value and type does to g.</summary>
@@ -24,9 +22,7 @@ public class AbilityRuleTests
     /// <summary>A saved game of that level and party continued: walked in, ready to fight.</summary>
     static void Level(Play p, int level, params int[] party)
     {
-        Save(level, 0, party);
-        p.Restart();
-        p.Continue();
+        p.ContinueAt(level, party);
         p.Wait(5);
     }
 

@@ -10,8 +10,6 @@ using Damage = CharacterStats.DamageType;
 
 public class BattleRuleTests
 {
-    static CharacterInAction Action(GameObject g) => g.GetComponent<CharacterInAction>();
-    static AlteredStates States(GameObject g) => g.GetComponent<AlteredStates>();
     static bool Number(string text) => Engine.SceneObjects().Any(g => g.activeInHierarchy && g.GetComponent<BattleNum>() != null && g.GetComponent<Text>().text == text);
 
     [Fact]
@@ -67,9 +65,7 @@ public class BattleRuleTests
     public void Zones_BackgroundAndLightingFollowTheLevel_InAContinuedGame()
     {
         using var p = new Play();
-        Save(21, 0, new[] { 0, 2, 3, 4 });
-        p.Restart();
-        p.Continue();
+        p.ContinueAt(21);
         Assert.Contains(Get<SpriteRenderer>("FrontBg").sprite, DataBases.backgroundDatabase.backgroundGroups[2].frontBgList);
         Assert.All(Enemies.Concat(Friends), c => Assert.Equal(DataBases.colorDatabase.ruinsColor, c.GetComponent<SpriteRenderer>().color));
     }

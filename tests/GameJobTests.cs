@@ -10,7 +10,6 @@ public class GameJobTests
 {
     static float Alpha(string portrait) => Get<Image>(portrait).color.a;
     static int[] ChoosePanelIds() => Managers.selectionGUIManager.portraitsPanel.GetComponentsInChildren<Portrait>().Select(x => x.characterId).ToArray();
-    static CharacterInAction Action(GameObject g) => g.GetComponent<CharacterInAction>();
 
     [Fact]
     public void J09_IntroDocument_OpensANewGame_ItsContinueUnlocksAndSavesIt()

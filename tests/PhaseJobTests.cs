@@ -210,18 +210,14 @@ public class PhaseJobTests
         // Continues a save of that level and wins its battle; 3.5 s later the level's end shows.
         void WinLevelFromSave(int level)
         {
-            Save(level, 0, new[] { 0, 2, 3, 4 });
-            p.Restart();
-            p.Continue();
+            p.ContinueAt(level);
             p.Wait(5);
             p.Do("click FightButton");
             p.Do("call GameManager.BattleFinished");
             p.Wait(3.5f);
         }
 
-        Save(11, 0, new[] { 0, 2, 3, 4 });
-        p.Restart();
-        p.Continue();
+        p.ContinueAt(11);
         Assert.True(On("Documents"));
         Assert.Equal(1, Managers.documentsManager.documentWrittenId);
         p.Wait(6);

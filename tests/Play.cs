@@ -101,6 +101,8 @@ public sealed class Play : IDisposable
     public static List<GameObject> Friends => Managers.friendsManager.friendCharacters;
     public static List<GameObject> Enemies => Managers.enemiesManager.enemyCharacters;
     public static CharacterStats Stats(GameObject g) => g.GetComponent<CharacterStats>();
+    public static CharacterInAction Action(GameObject g) => g.GetComponent<CharacterInAction>();
+    public static AlteredStates States(GameObject g) => g.GetComponent<AlteredStates>();
 
     // ---- the ways into the game that most tests share ----
 
@@ -190,14 +192,20 @@ public sealed class Play : IDisposable
         return bought;
     }
 
-    /// <summary>Writes a saved game of a later level as the game writes it (GameData file and "GameSaved"), no items.</summary>
-    public static void Save(int level, int coins, int[] party)
+    /// <summary>
+    /// A saved game of a later level, written as the game writes it (GameData file and "GameSaved"; no
+    /// items; the party by default Explorer, Agent, Professor, Mystic), then the game opened again and
+    /// continued from the menu.
+    /// </summary>
+    public void ContinueAt(int level, params int[] party)
     {
-        var data = new GameData { level = level, coins = coins };
-        data.charactersSelected.AddRange(party);
+        var data = new GameData { level = level };
+        data.charactersSelected.AddRange(party.Length == 0 ? new[] { 0, 2, 3, 4 } : party);
         for (int i = 0; i < 4; i++) data.charactersEquipment.Add(new List<ItemData>());
         data.SaveBinary("GameData");
         PlayerPrefs.SetInt("GameSaved", 1);
+        Restart();
+        Continue();
     }
 
     /// <summary>The menu's Continue with a saved game: the Game scene loads it.</summary>
