@@ -637,10 +637,12 @@ public class BattleGUIManager : MonoBehaviour {
                 float currentAttribute = Mathf.Clamp(stats.characterAttributes[i], 0, 9999);
                 float basicAttribute = stats.originalAttributes[i];
 
-                // Energy attack (index 1) is skipped for characters that do not deal energy
-                // damage, so its text and arrows keep the state that ClearPanel left.
+                // Energy attack (index 1) is left blank, with no arrows, for characters that do
+                // not deal energy damage.
                 if (i == 1 && stats.damageType != CharacterStats.DamageType.Energy)
                 {
+                    characterStatsTexts[i].text = string.Empty;
+                    statsImprovedImages[i].enabled = statsDecreasedImages[i].enabled = false;
                     continue;
                 }
 

@@ -64,7 +64,7 @@ public class CharacterStats : MonoBehaviour
     public static int Round(float f)
     {
         float r = f - (int)f;
-        return r >= 0.5f ? (int)Mathf.Ceil(f) : (int)Mathf.Floor(f);
+        return r >= 0.5f ? (int)Mathf.Ceil(f) : r <= -0.5f ? (int)Mathf.Floor(f) : (int)f;
     }
 
     public static int GetRelativeDefence(float defencePerLevel)
@@ -398,7 +398,8 @@ public class CharacterStats : MonoBehaviour
 
         onDie.Invoke();
 
-        portraitAsociated.gameObject.SetActive(false);
+        if (portraitAsociated != null)
+            portraitAsociated.gameObject.SetActive(false);
 
 
         if (GetComponent<Character>().isFriend())

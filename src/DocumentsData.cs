@@ -59,11 +59,11 @@ public class DocumentsData
     {
         XmlSerializer serializer = new XmlSerializer (typeof(DocumentsData));
         string path = Application.persistentDataPath + "/" + filename + ".xml";
-        var stream = new FileStream (path, FileMode.Open);
+        using var stream = new FileStream (path, FileMode.Open);
         var settings = new XmlReaderSettings ();
         settings.DtdProcessing = DtdProcessing.Prohibit;
         settings.XmlResolver = null;
-        var reader = XmlReader.Create (stream, settings);
+        using var reader = XmlReader.Create (stream, settings);
         var data = serializer.Deserialize (reader) as DocumentsData;
         reader.Close ();
         stream.Close ();

@@ -125,7 +125,7 @@ public class Equipment : MonoBehaviour
         {
             if (item.itemId != -1)
             {
-                if (item.itemType == Item.ItemType.Extra)
+                if (item.itemType == Item.ItemType.Extra && GetComponent<CharacterStats>() != null)
                 {
                     GetComponent<CharacterStats>().ApplyItemStats(item);
                 }
@@ -139,7 +139,7 @@ public class Equipment : MonoBehaviour
         {
             if (item.itemId != -1)
             {
-                 if (item.itemType == Item.ItemType.Extra)
+                 if (item.itemType == Item.ItemType.Extra && GetComponent<CharacterStats>() != null)
                 {
                     GetComponent<CharacterStats>().RemoveItemStats(item);
                 }

@@ -49,11 +49,11 @@ public class GameData {
     {
         XmlSerializer serializer = new XmlSerializer (typeof(GameData));
         string path = Application.persistentDataPath + "/" + filename + ".xml";
-        var stream = new FileStream (path, FileMode.Open);
+        using var stream = new FileStream (path, FileMode.Open);
         var settings = new XmlReaderSettings ();
         settings.DtdProcessing = DtdProcessing.Prohibit;
         settings.XmlResolver = null;
-        var reader = XmlReader.Create (stream, settings);
+        using var reader = XmlReader.Create (stream, settings);
         var data = serializer.Deserialize (reader) as GameData;
         reader.Close ();
         stream.Close ();

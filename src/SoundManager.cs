@@ -166,6 +166,8 @@ public class SoundManager : MonoBehaviour {
     public void PlayClip (AudioClip clip, float volume) {
         if (soundActivated) {
             AudioSource source = GetFreeAudioSource ();
+            if (source == null)
+                return;
             source.clip = clip;
             source.volume = volume;
             source.Play ();
@@ -178,6 +180,8 @@ public class SoundManager : MonoBehaviour {
     public void PlayClip (SoundEnum soundEnum) {
         if (soundActivated) {
             AudioSource source = GetFreeAudioSource ();
+            if (source == null)
+                return;
             Sound varS = soundList.Find (t => t.soundEnum == soundEnum);
 
             if (varS != null) {

@@ -100,6 +100,10 @@ public class DataJobTests
         Assert.Equal(new[] { 0, 2, 3, 4 }, Friends.Select(f => f.GetComponent<Character>().characterId));
         Assert.Equal(GameManager.GamePhase.Battle, Managers.gameManager.phase);
         p.Wait(5);
+        GameObject enemy = Enemies[0];
+        Stats(enemy).portraitAsociated = null;   // a character without a portrait dies all the same
+        p.Do("call CharacterStats.Die @" + Spec(enemy));
+        Assert.Equal(3, Enemies.Count);
         p.Do("click FightButton");
 
         p.Do("call ConsumablesGenerator.GenerateConsumables");

@@ -79,6 +79,12 @@ public class ItemRuleTests
         Assert.Equal(physic, stats[0], 3);
         Assert.Equal(energyDefence, stats[3], 3);
         Assert.True(agent.itemList.All(i => i.itemId == -1));
+
+        Equipment belt = Managers.battleManager.playerEquipment;   // no stats to apply an extra to
+        belt.EquipItemInIndex(ring, 0);
+        belt.EquipItemInIndex(Make(300, 12), 1);
+        belt.UnequipItemFromIndex(1);
+        Assert.Equal((200, -1), (belt.itemList[0].itemId, belt.itemList[1].itemId));
     }
 
     [Fact]

@@ -152,6 +152,12 @@ public class MenuJobTests
         SoundManager.Music battle = Managers.soundManager.currentMusic;
         Assert.Equal((SoundManager.MusicEnum.BattleMusic, battle.maxVolume, true), (battle.musicEnum, battle.audioSource.volume, battle.audioSource.isPlaying));
         Assert.True(Managers.soundManager.audioSourceList.All(s => !s.mute));
+
+        p.Do("click ResumeButton");   // a sound more than the effect sources is skipped
+        for (int i = 0; i <= Managers.soundManager.audioSourceList.Count; i++)
+            Managers.soundManager.PlayClip(new AudioClip("Long", 60));
+        p.Do("click FriendPortrait1");
+        Assert.True(Managers.soundManager.audioSourceList.All(s => s.clip.name == "Long" && s.isPlaying));
     }
 
     [Fact]
