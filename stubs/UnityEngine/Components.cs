@@ -123,6 +123,8 @@ namespace UnityEngine
         public void UnPause() { if (!float.IsNaN(_paused)) _endsAt = Time.time + _paused; _paused = float.NaN; }
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
+        void OnEnable() { if (playOnAwake) Play(); }
+        void OnDisable() => Stop();
     }
 
     public class Collider2D : Behaviour

@@ -141,7 +141,6 @@ namespace UnityEngine
             {
                 b._enabledCalled = true;
                 Send(c, "OnEnable");
-                if (c is AudioSource a && a.playOnAwake) a.Play();
             }
         }
 
@@ -167,7 +166,6 @@ namespace UnityEngine
                 Send(c, "OnDisable");
             }
             if (c is MonoBehaviour m) StopCoroutines(m, _ => true);
-            if (c is AudioSource a) a.Stop();
         }
 
         internal static void ActiveChanged(GameObject g, bool wasActive)
@@ -183,7 +181,6 @@ namespace UnityEngine
             if (!Live(b._go) || !b._go.activeInHierarchy) return;
             if (b.enabled) Wake(b);
             else if (b._enabledCalled) { b._enabledCalled = false; Send(b, "OnDisable"); }
-            if (!b.enabled && b is AudioSource a) a.Stop();
         }
 
         internal static void SetParent(Transform t, Transform p, bool worldPositionStays)
