@@ -91,18 +91,18 @@ public class Shop : MonoBehaviour {
         // Example with weaponProb 30, clothesProb 30 and extraProb 10: a roll of 45 fails 45 <=
         // 30, passes 45 <= 60 and gives clothes; a roll of 65 gives an extra; a roll of 85 gives a
         // consumable.
-        float itemValue = UnityEngine.Random.value * 100f;
+        float roll = UnityEngine.Random.value * 100f;
         Item canditateItem;
 
-        if (itemValue <= weaponProb)
+        if (roll <= weaponProb)
         {
             canditateItem = GetRandomWeapon();
         }
-        else if (itemValue <= weaponProb + clothesProb)
+        else if (roll <= weaponProb + clothesProb)
         {
             canditateItem = GetRandomClothes();
         }
-        else if (itemValue <= weaponProb + clothesProb + extraProb)
+        else if (roll <= weaponProb + clothesProb + extraProb)
         {            
             if (Managers.gameManager.currentLevel >= 5)
             {
@@ -123,8 +123,7 @@ public class Shop : MonoBehaviour {
 
         // A new Item object is built from the candidate's fields so that the level and value set
         // by FillShop land on it rather than on the database entry.
-        Item item = new Item(canditateItem.itemId, canditateItem.itemName, canditateItem.description, canditateItem.itemType, canditateItem.weights, canditateItem.targetType);
-        return item;
+        return new Item(canditateItem.itemId, canditateItem.itemName, canditateItem.description, canditateItem.itemType, canditateItem.weights, canditateItem.targetType);
     }
 
     public void FillShop()
@@ -225,9 +224,7 @@ public class Shop : MonoBehaviour {
         // The upper bound is maxLevel + 1 because the int overload excludes it. Example: current
         // level 3, minLevel -1, maxLevel 2 gives an offset of -1 to 2 and a level of 2 to 5,
         // clamped to 1 to 999.
-        int value = UnityEngine.Random.Range(minLevel, maxLevel + 1);
-        int level = Mathf.Clamp(Managers.gameManager.currentLevel + value, 1, 999);
-
-        return level;
+        int levelOffset = UnityEngine.Random.Range(minLevel, maxLevel + 1);
+        return Mathf.Clamp(Managers.gameManager.currentLevel + levelOffset, 1, 999);
     }
 }
