@@ -987,9 +987,9 @@ public class InventoryGUIManager : MonoBehaviour
         physicAttackPanel.SetActive(!characterStats.HasEnergyAttack());
         energyAttackPanel.SetActive(characterStats.HasEnergyAttack());
 
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < CharacterStats.NumAttributes; i++)
         {
-            if (i == 5)
+            if (i == (int)CharacterStats.AttributesEnum.AttackSpeed)
             {
 				float actionTime = characterStats.characterAttributes[i];
 				actionTime = Mathf.Clamp(actionTime, 2, 999);
@@ -1183,7 +1183,7 @@ public class InventoryGUIManager : MonoBehaviour
                 panel.SetActive(false);
             }
 
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < CharacterStats.NumAttributes; i++)
             {
                 float amount = item.stats.attributes[i].amount;
                 if (amount != 0)

@@ -83,8 +83,8 @@ public class Item
         
         if (itemId == 4 || itemId == 5 || itemId == 6)
         {
-            stats.attributes[0].amount /= 2;
-            stats.attributes[1].amount /= 2;
+            stats.attributes[(int)CharacterStats.AttributesEnum.PhysicAttack].amount /= 2;
+            stats.attributes[(int)CharacterStats.AttributesEnum.EnergyAttack].amount /= 2;
         }
     }
 

@@ -30,7 +30,7 @@ public class ItemStats
     {
         level = 0;
         value = 0;
-        attributes = new ItemAttribute[8];
+        attributes = new ItemAttribute[CharacterStats.NumAttributes];
         
         for (int i = 0; i < attributes.Length; i++)
         {
@@ -54,7 +54,7 @@ public class ItemStats
                 if (rand < sum)
                 {
                     //CONDICIONAL PARA CRITICO Y ESQUIVA ya que empiezan en 0
-                    if (j == 6 || j == 7)
+                    if (j == (int)CharacterStats.AttributesEnum.Critic || j == (int)CharacterStats.AttributesEnum.Dodge)
                     {
                         if (attributes[j].amount == 0)
                         {
@@ -79,8 +79,8 @@ public class ItemStats
             }
         }
 
-        attributes[2].amount = CharacterStats.Round(attributes[2].amount);
-        attributes[3].amount = CharacterStats.Round(attributes[3].amount);
+        attributes[(int)CharacterStats.AttributesEnum.PhysicDefence].amount = CharacterStats.Round(attributes[(int)CharacterStats.AttributesEnum.PhysicDefence].amount);
+        attributes[(int)CharacterStats.AttributesEnum.EnergyDefence].amount = CharacterStats.Round(attributes[(int)CharacterStats.AttributesEnum.EnergyDefence].amount);
 
         quality = 1.0f;
     }
@@ -97,8 +97,8 @@ public class ItemStats
             }
         }
 
-        attributes[2].amount *= 2;
-        attributes[3].amount *= 2;
+        attributes[(int)CharacterStats.AttributesEnum.PhysicDefence].amount *= 2;
+        attributes[(int)CharacterStats.AttributesEnum.EnergyDefence].amount *= 2;
     }
 
     public void ConsumibleStats()

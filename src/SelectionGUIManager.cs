@@ -225,9 +225,9 @@ public class SelectionGUIManager : MonoBehaviour {
         // Copies attributes 0 to 7 into the number labels, skipping index 1 (the energy attack)
         // when the character has none, so that label keeps its previous text. Example: a character
         // without an energy attack fills labels 0, 2, 3, 4, 5, 6 and 7.
-        for (int i = 0; i < 8; i++) {
+        for (int i = 0; i < CharacterStats.NumAttributes; i++) {
             //Salto energyAttack si no tiene
-            if (i == 1 && !stats.HasEnergyAttack ()) {
+            if (i == (int)CharacterStats.AttributesEnum.EnergyAttack && !stats.HasEnergyAttack ()) {
                 continue;
             }
 
