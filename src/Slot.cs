@@ -8,11 +8,11 @@ using UnityEngine.UI;
 
 public class Slot : MonoBehaviour {
 
-    public int slotIndex;
     /// <summary>
     /// slotIndex is the value BattleGUIManager uses to find this slot in its consumablesSlots list
     /// and in the player's equipment, so it must match that position.
     /// </summary>
+    public int slotIndex;
     public int referenceIndex;
 
     public SlotType type;
