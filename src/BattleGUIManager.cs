@@ -532,9 +532,7 @@ public class BattleGUIManager : MonoBehaviour {
     private GameObject GetFreeBattleNum()
     {
         // A pooled number counts as free while it is inactive in the hierarchy.
-        GameObject freeBattleNum = batlleNumPool.FirstOrDefault(t => t.activeInHierarchy == false);
-
-        return freeBattleNum;
+        return batlleNumPool.FirstOrDefault(t => t.activeInHierarchy == false);
     }
 
     #endregion
@@ -632,21 +630,21 @@ public class BattleGUIManager : MonoBehaviour {
 
             // Attributes are looped by index 0 to 7; current values are clamped to 0 to 9999 for
             // display, and the originals serve as the baseline for the up and down arrows.
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < CharacterStats.NumAttributes; i++)
             {
                 float currentAttribute = Mathf.Clamp(stats.characterAttributes[i], 0, 9999);
                 float basicAttribute = stats.originalAttributes[i];
 
                 // Energy attack (index 1) is left blank, with no arrows, for characters that do
                 // not deal energy damage.
-                if (i == 1 && stats.damageType != CharacterStats.DamageType.Energy)
+                if (i == (int)CharacterStats.AttributesEnum.EnergyAttack && stats.damageType != CharacterStats.DamageType.Energy)
                 {
                     characterStatsTexts[i].text = string.Empty;
                     statsImprovedImages[i].enabled = statsDecreasedImages[i].enabled = false;
                     continue;
                 }
 
-                if (i == 5) //Action time
+                if (i == (int)CharacterStats.AttributesEnum.AttackSpeed) //Action time
                 {
                     // Action time is clamped to 2 to 999 and both values are rounded to two
                     // decimals before comparing, so 2.004 against 2.00 counts as unchanged and
@@ -666,10 +664,10 @@ public class BattleGUIManager : MonoBehaviour {
 
                     // Health (index 4) is shown as "/max", for example "/120", and the current
                     // health goes into characterHealthText further down.
-                    characterStatsTexts[i].text = (i == 4 ? "/" : "") + currentAttribute.ToString();
+                    characterStatsTexts[i].text = (i == (int)CharacterStats.AttributesEnum.Vitality ? "/" : "") + currentAttribute.ToString();
                 }
                               
-                if(i == 4)  //HP CANT BE UPGRADED
+                if(i == (int)CharacterStats.AttributesEnum.Vitality)  //HP CANT BE UPGRADED
                 {
                     continue;
                 }
@@ -679,13 +677,13 @@ public class BattleGUIManager : MonoBehaviour {
                 // arrow, while any other attribute above its original lights the improved arrow.
                 if (currentAttribute > basicAttribute)
                 {
-                    statsImprovedImages[i].enabled = i == 5 ? false : true;
-                    statsDecreasedImages[i].enabled = i == 5 ? true : false;
+                    statsImprovedImages[i].enabled = i == (int)CharacterStats.AttributesEnum.AttackSpeed ? false : true;
+                    statsDecreasedImages[i].enabled = i == (int)CharacterStats.AttributesEnum.AttackSpeed ? true : false;
                 }
                 else if (currentAttribute < basicAttribute)
                 {
-                    statsImprovedImages[i].enabled = i == 5 ? true : false;
-                    statsDecreasedImages[i].enabled = i == 5 ? false : true;
+                    statsImprovedImages[i].enabled = i == (int)CharacterStats.AttributesEnum.AttackSpeed ? true : false;
+                    statsDecreasedImages[i].enabled = i == (int)CharacterStats.AttributesEnum.AttackSpeed ? false : true;
                 }
                 else
                 {

@@ -184,15 +184,15 @@ public class CharacterInAction : MonoBehaviour {
 	//After that it chencks for a multiple attack or not.
 	//Finally, it invokes the unityevent to do a action when it attacks.
 	public void AttackToMyEnemy(GameObject target) {
-		CharacterStats character = GetComponent<CharacterStats>() as CharacterStats;
+		CharacterStats character = GetComponent<CharacterStats>();
 		OnBeforeAttack.Invoke();
 		attack = character.GetAttackValue();
 		if (character.isDead == false) {
 			if (target != null && UnityEngine.Random.value > 1f - target.
-				GetComponent<CharacterStats>().characterAttributes[7]/100f) {
+				GetComponent<CharacterStats>().characterAttributes[(int)CharacterStats.AttributesEnum.Dodge]/100f) {
 				Managers.battleGUIManager.CreateMissBattleNum(GetComponent<CharacterStats>().damageType, target);
 			} else {
-				isCritic = UnityEngine.Random.value > 1f - character.characterAttributes[6]/100f;
+				isCritic = UnityEngine.Random.value > 1f - character.characterAttributes[(int)CharacterStats.AttributesEnum.Critic]/100f;
 				int _attack = (isCritic)?CharacterStats.Round(attack*criticFactor):attack;
 				//If it changed the target after the attack was sent, it changes it.
 				if (iChangedTarget == true && characterTargetBefore == characterTarget) {
@@ -266,8 +266,7 @@ public class CharacterInAction : MonoBehaviour {
 	}
 	
 	public float GetAttackSpeed () {
-		int i = 5;
-		return GetComponent<CharacterStats> ().characterAttributes[i];
+		return GetComponent<CharacterStats> ().characterAttributes[(int)CharacterStats.AttributesEnum.AttackSpeed];
 	}
 	
 	public void setCharacterTarget(GameObject target) {

@@ -84,7 +84,7 @@ public class CharacterStats : MonoBehaviour
 
     public float GetHealthRatio()
     {
-        return 1 - ((float)health / (float)characterAttributes[(int)AttributesEnum.Vitality]);
+        return 1 - ((float)health / characterAttributes[(int)AttributesEnum.Vitality]);
     }
 
     void UpdateHealth(int amount)
