@@ -73,17 +73,17 @@ public class AttackAbility : MonoBehaviour
 
         if (canAttackAdyacents)
         {
-            var isFriend = !GetComponent<Character>().isFriend();
+            var targetIsFriend = !GetComponent<Character>().isFriend();
             var n = target.GetComponent<Character>().actualPosition;
             if (n == 0)
-                AttackAdyacentTarget(1, isFriend);
+                AttackAdyacentTarget(1, targetIsFriend);
             else
                 if (n == 4)
-                AttackAdyacentTarget(3, isFriend);
+                AttackAdyacentTarget(3, targetIsFriend);
             else
             {
-                AttackAdyacentTarget(n + 1, isFriend);
-                AttackAdyacentTarget(n - 1, isFriend);
+                AttackAdyacentTarget(n + 1, targetIsFriend);
+                AttackAdyacentTarget(n - 1, targetIsFriend);
             }
         }
 
@@ -93,10 +93,10 @@ public class AttackAbility : MonoBehaviour
         }
     }
 
-    private void AttackAdyacentTarget(int n, bool isFriend)
+    private void AttackAdyacentTarget(int n, bool targetIsFriend)
     {
         var characterStats = GetComponent<CharacterStats>();
-        if (isFriend)
+        if (targetIsFriend)
         {
             if (Managers.friendsManager.GetFriendInPosition(n) != null)
                 Managers.friendsManager.GetFriendInPosition(n).GetComponent<CharacterStats>().TakeDamage(characterStats.GetAttackValue(), characterStats.damageType, gameObject, false);

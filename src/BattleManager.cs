@@ -102,9 +102,9 @@ public class BattleManager : MonoBehaviour {
 	}
 
 	//Method that invokes the one who removes the stats on the actual target.
-	void RemoveActionOnFriend(GameObject character, GameObject enemy, int id){
+	void RemoveActionOnFriend(GameObject character, GameObject friend, int id){
 		if (character.GetComponent<CharacterInAction> ().characterTarget != null) {
-			Actions action = enemy.AddComponent<Actions> ();
+			Actions action = friend.AddComponent<Actions> ();
 			action.RemoveAttributesOnFriends (id);
 		}
 	}
