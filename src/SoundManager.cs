@@ -182,11 +182,11 @@ public class SoundManager : MonoBehaviour {
             AudioSource source = GetFreeAudioSource ();
             if (source == null)
                 return;
-            Sound varS = soundList.Find (t => t.soundEnum == soundEnum);
+            Sound sound = soundList.Find (t => t.soundEnum == soundEnum);
 
-            if (varS != null) {
-                source.clip = varS.clip;
-                source.volume = varS.volume;
+            if (sound != null) {
+                source.clip = sound.clip;
+                source.volume = sound.volume;
                 source.Play ();
             } else {
                 Debug.Log ("FAIL: No se ha inicializado el clip " + soundEnum);
